@@ -105,7 +105,6 @@ public class ModTests : IDisposable
         Start("002_Harmony", "DynamicBloodMoons", "{\"freeDays\": 20}");
         Assert.Equal(22, NextDay(15, 7, 25, 37));
         Assert.Equal(24, NextDay(21, 7, 25, 37));
-        Start("002_Harmony", "DynamicBloodMoons", "{\"freeDays\": 0}");
-        Assert.Equal(22, NextDay(15, 7));
+        Assert.Equal(28, NextDay(21, 7));
     }
 }
