@@ -50,7 +50,7 @@ namespace Harmony
 
     [HarmonyPatch(typeof(Progression))]
     [HarmonyPatch("AddLevelExp")]
-    public class SampleProjectPrefix
+    public class Progression_AddLevelExp_Patch
     {
         /// <summary>
         /// Because _exp is passed by ref, the scaled value is what the original method receives.

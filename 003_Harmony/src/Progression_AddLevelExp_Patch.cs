@@ -6,7 +6,7 @@ namespace Harmony
 {
     [HarmonyPatch(typeof(Progression))]
     [HarmonyPatch("AddLevelExp")]
-    public class SampleProjectPrefix
+    public class Progression_AddLevelExp_Patch
     {
         /// <summary>
         /// Harmony prefix: rewriting _exp through ref changes the amount the original AddLevelExp
