@@ -35,7 +35,7 @@ namespace Harmony
 
         // Gets the server admin setting for the frequency of bloodmoons
         // on the server.
-        public static int getBloodMoodFreq()
+        public static int getBloodMoonFreq()
         {
             return GamePrefs.GetInt(EnumGamePrefs.BloodMoonFrequency);
         }
@@ -82,7 +82,7 @@ namespace Harmony
             Log.Out(string.Format("[DynamicBloodMoons]: {0} was the last horde day.", lastDay));
 
             int bloodmoonRange = getBloodMoonRange();
-            int bloodmoonFreq = getBloodMoodFreq();
+            int bloodmoonFreq = getBloodMoonFreq();
             Log.Out(string.Format("[DynamicBloodMoons]: {0} is the frequency.", bloodmoonFreq));
             int nextDay = lastDay + bloodmoonFreq;
 
